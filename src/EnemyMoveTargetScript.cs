@@ -29,8 +29,8 @@ public class EnemyMoveTargetScript : MonoBehaviour {
         if (!m_isDocking) {
 
             Vector3 distanceDif = m_Player.position - transform.position;
-            // The magnitude uses only x and y of the offset; z differences are ignored.
-            Vector3 distanceDifHorizontal = new Vector2(distanceDif.y, distanceDif.x);
+            // The magnitude uses only x and z of the offset; height differences are ignored.
+            Vector3 distanceDifHorizontal = new Vector2(distanceDif.x, distanceDif.z);
             float movementProperty = distanceDifHorizontal.magnitude;
 
             if (movementProperty < (m_PerferredDistance)) {

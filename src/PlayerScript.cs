@@ -205,7 +205,7 @@ public class PlayerScript : MonoBehaviour
     }
 
     /// <summary>
-    /// LINEAR matches FAST, BOUNCY matches WALLJUMP, PENETRATING matches HIGHJUMP.
+    /// FAST matches FAST, BOUNCY matches WALLJUMP, PENETRATING matches HIGHJUMP.
     /// </summary>
     private static bool matchModes(Mode player, BulletScript.Mode bullet)
     {
@@ -214,7 +214,7 @@ public class PlayerScript : MonoBehaviour
 
         switch (bullet)
         {
-            case BulletScript.Mode.LINEAR:
+            case BulletScript.Mode.FAST:
                 if (player == Mode.FAST)
                     return true;
                 break;
