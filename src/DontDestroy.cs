@@ -3,5 +3,6 @@ using UnityEngine;
 public class DontDestroy : MonoBehaviour {
 
 	void Start () {
+		DontDestroyOnLoad(gameObject);
 	}
 }
