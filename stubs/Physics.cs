@@ -120,7 +120,7 @@ namespace UnityEngine
                 b.size += Vector3.one * 2 * radius;
                 if (b.Contains(origin) || !Enter(b, origin, direction, out float t, out Vector3 normal) || t > maxDistance) continue;
                 maxDistance = t;
-                hitInfo = new RaycastHit { point = origin + direction * t - normal * radius, normal = normal, distance = t, collider = c };
+                hitInfo = new RaycastHit { point = origin + direction * t - normal * radius, normal = normal, collider = c };
             }
             return hitInfo.collider != null;
         }
