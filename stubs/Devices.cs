@@ -18,16 +18,6 @@ namespace UnityEngine
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly HashSet<string> keywords = new HashSet<string>();
 
-        public Material() { }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-            colors = new Dictionary<string, Color>(source.colors);
-            keywords = new HashSet<string>(source.keywords);
-        }
-
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : default;
         public void SetColor(string name, Color value) => colors[name] = value;
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
@@ -35,19 +25,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] Material m_Material;
-        bool m_Own;
+        Material m_Material;
 
-        /// <summary>The renderer's own copy, made at the first read.</summary>
-        public Material material
-        {
-            get
-            {
-                if (!m_Own) { m_Material = m_Material == null ? new Material() : new Material(m_Material); m_Own = true; }
-                return m_Material;
-            }
-            set { m_Material = value; m_Own = false; }
-        }
+        /// <summary>The renderer's own material, made at the first read.</summary>
+        public Material material => m_Material ??= new Material();
     }
 
     /// <summary>A plain pinhole over a screen of pixelWidth by pixelHeight, y up from the bottom.</summary>

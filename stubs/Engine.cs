@@ -52,9 +52,11 @@ namespace UnityEngine
         public static void Frame()
         {
             Input.Begin();
-            for (var todo = All<MonoBehaviour>().Where(b => !b.started).ToList(); todo.Count > 0;
-                 todo = All<MonoBehaviour>().Where(b => !b.started).ToList())
-                foreach (var b in todo) { b.started = true; Call(b, "Start"); }
+            for (MonoBehaviour b; (b = All<MonoBehaviour>().FirstOrDefault(x => !x.started)) != null;)
+            {
+                b.started = true;
+                Call(b, "Start");
+            }
             Broadcast("FixedUpdate");
             Physics.Step();
             Broadcast("Update");

@@ -174,10 +174,10 @@ namespace UnityEngine
                 }
             var before = touching.ToList();
             touching.Clear();
+            touching.UnionWith(now);
             foreach (var (a, b) in now)
             {
-                touching.Add((a, b));
-                bool fresh = !before.Contains((a, b)) && !before.Contains((b, a));
+                bool fresh = !before.Contains((a, b));
                 if (a.isTrigger || b.isTrigger)
                 {
                     if (fresh) { Engine.Send(a.gameObject, "OnTriggerEnter", b); Engine.Send(b.gameObject, "OnTriggerEnter", a); }
