@@ -145,8 +145,8 @@ public class EnemyScript : MonoBehaviour
             m_CannonIdx = Random.Range(0, m_BulletSpawners.Length);
 
             // Catches up on shots missed since the last step, but fires at most one bullet per
-            // spawner in a single step.
-            while (m_nextFireTime < Time.fixedTime && m_CannonsUsed < m_BulletSpawners.Length)
+            // spawner in a single step, and none once the wave has ended.
+            while (m_CurrentWave != null && m_nextFireTime < Time.fixedTime && m_CannonsUsed < m_BulletSpawners.Length)
             {
                 // Returns null once the wave's bullet count reaches zero.
                 m_CurrentWave = executeSingleShot(m_CurrentWave, m_BulletSpawners[m_CannonIdx]);

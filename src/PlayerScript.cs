@@ -135,7 +135,8 @@ public class PlayerScript : MonoBehaviour
             Ray ray = new Ray(transform.position, transform.forward);
 
             // Ray reach is 5 m, but the jump is only enabled when the nearest point of the hit
-            // collider's axis-aligned bounds is within static_WallJumpDistance.
+            // collider's axis-aligned bounds is within static_WallJumpDistance; farther or with no
+            // hit it is disabled again, unless a wall jump is under way.
             if (Physics.Raycast(ray, out hit, 5f))
             {
                 Vector3 closestPoint = transform.position - hit.collider.bounds.ClosestPoint(transform.position);
@@ -144,6 +145,11 @@ public class PlayerScript : MonoBehaviour
                     //make wall jump available
                     m_PersonController.doubleJumpAllowed = true;
                     m_PersonController.wallNormal = hit.normal;
+                }
+                else if (!m_PersonController.doubleJumpUsed)
+                {
+                    m_PersonController.doubleJumpAllowed = false;
+                    m_PersonController.wallNormal = Vector3.zero;
                 }
             }
             else if (!m_PersonController.doubleJumpUsed)

@@ -142,11 +142,14 @@ public class GameTests
     public void EnemyFiresItsWavesAfterTheTimeBetweenThem()
     {
         Program.Begin(1);
+        var burst = Find("Waves").AddComponent<Wave>();
+        (burst.m_WaveNumber, burst.m_AmountOfBullets, burst.m_BulletsPerSecond) = (-1, 1, 1000);
         int Shots() => AudioSource.playedAtPoint.Count(c => c.name == "shoot");
         Run(95);
         Assert.Equal(0, Shots());
         Run(15);
         Assert.True(Shots() > 0);
+        Assert.DoesNotContain(burst, Field<System.Collections.Generic.List<Wave>>(Enemy, "m_Waves"));
         int last = Shots(), quiet = 0;
         for (int frame = 0; quiet < 95 && frame < 1000; frame++, last = Shots())
         {
@@ -175,15 +178,21 @@ public class GameTests
         }
         float plain = Jump();
         Assert.InRange(plain, 2.3f, 2.9f);
+        Assert.Contains(Player.GetComponent<AudioSource>().played, c => c.name == "jump");
         Assert.Equal(1f, body.position.y, 3);
         Do("hold Mouse X 1");
         Run(45);
         Do("hold Mouse X 0");
-        Assert.True(Jump() > plain + 0.5f);
-        Assert.True(body.position.x < -1);
+        Do("hold Vertical -1");
+        Run(15);
+        Do("hold Vertical 0");
+        Assert.Equal(plain, Jump(), 2);
         Do("hold Vertical 1");
         Run(60);
         Assert.Equal(0.4f, body.position.x, 3);
+        Do("hold Vertical 0");
+        Assert.True(Jump() > plain + 0.5f);
+        Assert.True(body.position.x < -1);
     }
 
     [Fact]
