@@ -160,8 +160,8 @@ public class BulletScript : MonoBehaviour {
         // Handle time
         m_Livetime += Time.fixedDeltaTime;
 
-        // Counts from init, not from a collision: with 0.02 s steps and a limit of 3, the bullet
-        // goes after 150 steps.
+        // Counts from init or the last collision: with 0.02 s steps and a limit of 3, the bullet
+        // goes 150 steps after either.
         if (m_Livetime >= static_MaxLivetimeSinceCollision)
             DestroyBullet();
     }
@@ -177,6 +177,7 @@ public class BulletScript : MonoBehaviour {
         else
         {
             m_CollisionCount += 1;
+            m_Livetime = 0F;
 
             // Equality test: with m_MaxBounces 3, the third non-player hit destroys the bullet.
             if (m_CollisionCount == m_MaxBounces)

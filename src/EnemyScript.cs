@@ -234,7 +234,7 @@ public class EnemyScript : MonoBehaviour
             float dAngle = Vector3.Angle(m_AdditiveRotationCannon[i] * Vector3.forward, m_SprayWiggle[i] * Vector3.forward);
             // A new wiggle goal is picked only once the cannon is within 0.5° of the current one.
             if (dAngle <= WiggleTargetThreshold)
-                m_SprayWiggle[i] = Quaternion.LookRotation(Vector3.Slerp(Vector3.forward, Random.onUnitSphere, (m_SprayAngle / 360)), Vector3.up);
+                m_SprayWiggle[i] = Quaternion.LookRotation(Vector3.Slerp(Vector3.forward, Random.onUnitSphere, (m_SprayAngle / 180)), Vector3.up);
             // Turns at most WiggleMaxTurn degrees per second, e.g. 0.1° per 0.02 s step.
             m_AdditiveRotationCannon[i] = Quaternion.RotateTowards(m_AdditiveRotationCannon[i], m_SprayWiggle[i], WiggleMaxTurn * Time.fixedDeltaTime);
         }
