@@ -57,8 +57,7 @@ public class BulletScript : MonoBehaviour {
             {
                 case Mode.BOUNCY:
 
-                    Light tmpLight = m_Light;
-                    tmpLight.color = m_Color = m_Material.color = static_BouncyColor;
+                    m_Light.color = m_Color = m_Material.color = static_BouncyColor;
                     // Emission is the color scaled per channel: multiplier 2 on (0.5, 0.2, 0.1)
                     // gives (1, 0.4, 0.2).
                     m_Material.SetColor("_EmissionColor", new Color(static_BouncyColor.r * static_EmissiveMultiplier, static_BouncyColor.g * static_EmissiveMultiplier, static_BouncyColor.b * static_EmissiveMultiplier));
@@ -77,8 +76,7 @@ public class BulletScript : MonoBehaviour {
 
                 case Mode.FAST:
 
-                    tmpLight = m_Light;
-                    tmpLight.color = m_Color = m_Material.color = static_FastColor;
+                    m_Light.color = m_Color = m_Material.color = static_FastColor;
                     m_Material.SetColor("_EmissionColor", new Color(static_FastColor.r * static_EmissiveMultiplier, static_FastColor.g * static_EmissiveMultiplier, static_FastColor.b * static_EmissiveMultiplier));
 
                     m_Collider.material = static_PhysicMaterialNormal;
@@ -93,8 +91,7 @@ public class BulletScript : MonoBehaviour {
 
                 case Mode.PENETRATING:
 
-                    tmpLight = m_Light;
-                    tmpLight.color = m_Color = m_Material.color = static_PenetratingColor;
+                    m_Light.color = m_Color = m_Material.color = static_PenetratingColor;
                     m_Material.SetColor("_EmissionColor", new Color(static_PenetratingColor.r * static_EmissiveMultiplier, static_PenetratingColor.g * static_EmissiveMultiplier, static_PenetratingColor.b * static_EmissiveMultiplier));
 
                     m_Collider.material = static_PhysicMaterialNormal;
@@ -170,7 +167,7 @@ public class BulletScript : MonoBehaviour {
         if(collision.gameObject.tag == "Player")
         {
             PlayerScript player = collision.gameObject.GetComponent<PlayerScript>();
-            bool randomCheck = player.takeDamage(m_Mode, static_BulletDamage);
+            player.takeDamage(m_Mode, static_BulletDamage);
             // Any player hit destroys the bullet, whatever its mode.
             DestroyBullet();
         }

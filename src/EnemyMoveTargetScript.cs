@@ -49,8 +49,6 @@ public class EnemyMoveTargetScript : MonoBehaviour {
     void OnCollisionEnter(Collision col) {
         if (!m_isDocking) {
 
-            float colliderSize = col.collider.bounds.max.y - m_Collider.bounds.min.y;
-
             // An upward impulse of 9.81 + 5 on contact; OnCollisionStay repeats it every step.
             m_Rigidbody.AddForce(Vector3.up * (m_ConstantDownForce + m_CollisionUpForce), ForceMode.Impulse);
         }
@@ -58,7 +56,6 @@ public class EnemyMoveTargetScript : MonoBehaviour {
 
     void OnCollisionStay(Collision col) {
         if (!m_isDocking) {
-            float colliderSize = col.collider.bounds.max.y - m_Collider.bounds.min.y;
             m_Rigidbody.AddForce(Vector3.up * (m_ConstantDownForce + m_CollisionUpForce), ForceMode.Impulse);
         }
     }

@@ -94,13 +94,13 @@ public class EnemyScript : MonoBehaviour
             m_BaseRotationCannon[i] = Quaternion.identity;
 
         m_Player = GameObject.FindGameObjectWithTag("Player").GetComponent<Transform>();
-        GameObject go = Instantiate(m_Target_Prefab, m_Player.position, m_Player.rotation) as GameObject;
+        GameObject go = Instantiate(m_Target_Prefab, m_Player.position, m_Player.rotation);
         m_Target = go.GetComponent<Transform>();
         // Straight shots aim at this lagging target rather than the player, so a moving player is
         // aimed at behind their current position.
         m_Target.GetComponent<TrackPlayer>().m_smoothValue = m_smoothTargetFollow;
 
-        go = Instantiate(m_MoveTarget_Prefab, transform.position, transform.rotation) as GameObject;
+        go = Instantiate(m_MoveTarget_Prefab, transform.position, transform.rotation);
         m_MoveTarget = go.GetComponent<Transform>();
     }
 
@@ -174,7 +174,7 @@ public class EnemyScript : MonoBehaviour
 
 
             //execute shooting
-            GameObject go = Instantiate(m_Bullet_Prefab, cannon.position, cannon.rotation) as GameObject;
+            GameObject go = Instantiate(m_Bullet_Prefab, cannon.position, cannon.rotation);
             BulletScript bs = go.GetComponent<BulletScript>();
             bs.init().m_Mode = wave.m_BulletMode;
         }

@@ -168,7 +168,6 @@ public class PlayerScript : MonoBehaviour
         {
             if (Input.GetButtonDown("Next") == true)
             {
-                Mode temp = m_Mode;
                 // Next steps FAST to HIGHJUMP to WALLJUMP to FAST; Previous goes the other way.
                 m_Mode = m_LeftMode;
             }

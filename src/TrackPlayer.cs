@@ -20,8 +20,6 @@ public class TrackPlayer : MonoBehaviour
     void FixedUpdate()
     {
 
-        Vector3 movement = m_Player.position - m_LastPosition;
-
         // Closes m_smoothValue * fixedDeltaTime of the gap per step, e.g. 2 and 0.02 s give 4%, so
         // the target trails the player.
         gameObject.transform.position = Vector3.Lerp(transform.position, m_Player.position, m_smoothValue * Time.fixedDeltaTime);
