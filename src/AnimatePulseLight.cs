@@ -29,9 +29,9 @@ public class AnimatePulseLight : MonoBehaviour {
 
 		//will generate values between 0 and (end - start) dependent on time
 
-        float PID = m_normalValue + Mathf.PingPong(Time.time * m_animationSpeed, m_end - m_start);
+        float pulse = m_normalValue + Mathf.PingPong(Time.time * m_animationSpeed, m_end - m_start);
 	
-		//adds PID to the normal value and sets the light intensity to this
-		m_light.intensity = PID;
+		//sets the light intensity to the normal value plus the pulse
+		m_light.intensity = pulse;
 	}
 }

@@ -24,7 +24,7 @@ public class AnimatePulseLightAndEmission : MonoBehaviour {
 		m_normalValueLight = m_light.intensity;
 		//stores the normal remissive value of the material
 		m_mat = GetComponent<Renderer>().material;
-		// Read before the keyword is enabled; the pulse adds PID times the per-channel scale onto
+		// Read before the keyword is enabled; the pulse, times the per-channel scale, is added onto
 		// this base colour.
 		m_normalValueEmission = m_mat.GetColor("_EmissionColor");
 		//enables _EMISSION key so it can be changed
@@ -36,16 +36,16 @@ public class AnimatePulseLightAndEmission : MonoBehaviour {
 		
 		//will generate values between 0 and (end - start) dependent on time
 
-		float PID = Mathf.PingPong(Time.time * m_animationSpeed, m_endLight - m_startLight);
+		float pulse = Mathf.PingPong(Time.time * m_animationSpeed, m_endLight - m_startLight);
 
-		// Unlike the emission, this sets PID directly with no base added, so the light pulses from
+		// Unlike the emission, this sets the pulse directly with no base added, so the light pulses from
 		// zero up to end minus start.
-		m_light.intensity = PID;
+		m_light.intensity = pulse;
 
-		//sets the Color to the emissionColor plus PID dependent on color scale
+		//sets the Color to the emissionColor plus the pulse dependent on color scale
 		m_mat.SetColor("_EmissionColor", new Color(
-			m_normalValueEmission.r + PID * m_emissionColorScale.x,
-			m_normalValueEmission.g + PID * m_emissionColorScale.y,
-			m_normalValueEmission.b + PID * m_emissionColorScale.z));
+			m_normalValueEmission.r + pulse * m_emissionColorScale.x,
+			m_normalValueEmission.g + pulse * m_emissionColorScale.y,
+			m_normalValueEmission.b + pulse * m_emissionColorScale.z));
 	}
 }

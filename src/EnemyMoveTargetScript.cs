@@ -31,9 +31,9 @@ public class EnemyMoveTargetScript : MonoBehaviour {
             Vector3 distanceDif = m_Player.position - transform.position;
             // The magnitude uses only x and z of the offset; height differences are ignored.
             Vector3 distanceDifHorizontal = new Vector2(distanceDif.x, distanceDif.z);
-            float movementProperty = distanceDifHorizontal.magnitude;
+            float horizontalDistance = distanceDifHorizontal.magnitude;
 
-            if (movementProperty < (m_PerferredDistance)) {
+            if (horizontalDistance < (m_PerferredDistance)) {
                 // Applied every fixed step while too close: with 10, this adds 10 units/s along -x
                 // per step.
                 m_Rigidbody.AddForce(m_escapeDirection * m_PushbackForce, ForceMode.VelocityChange);

@@ -139,8 +139,8 @@ public class PlayerScript : MonoBehaviour
             // hit it is disabled again, unless a wall jump is under way.
             if (Physics.Raycast(ray, out hit, 5f))
             {
-                Vector3 closestPoint = transform.position - hit.collider.bounds.ClosestPoint(transform.position);
-                if (closestPoint.magnitude <= static_WallJumpDistance)
+                Vector3 fromClosestPoint = transform.position - hit.collider.bounds.ClosestPoint(transform.position);
+                if (fromClosestPoint.magnitude <= static_WallJumpDistance)
                 {
                     //make wall jump available
                     m_PersonController.doubleJumpAllowed = true;

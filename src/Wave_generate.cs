@@ -11,33 +11,33 @@ public class Wave_generate : MonoBehaviour
     private void GenerateArray()
     {
         // The int Range excludes the max, so this gives 0, 1 or 2, one per case.
-        int TypesOfBullet = UnityEngine.Random.Range(0, 3);
+        int bulletType = UnityEngine.Random.Range(0, 3);
 
-        Wave Waves = gameObject.AddComponent<Wave>();
+        Wave wave = gameObject.AddComponent<Wave>();
 
-        switch (TypesOfBullet)
+        switch (bulletType)
         {
             case 0:
-                Waves.m_BulletMode = BulletScript.Mode.BOUNCY;
-                Waves.m_SprayAngle = UnityEngine.Random.Range(10, 30);
+                wave.m_BulletMode = BulletScript.Mode.BOUNCY;
+                wave.m_SprayAngle = UnityEngine.Random.Range(10, 30);
                 break;
             case 1:
-                Waves.m_BulletMode = BulletScript.Mode.FAST;
-                Waves.m_SprayAngle = UnityEngine.Random.Range(5, 15);
+                wave.m_BulletMode = BulletScript.Mode.FAST;
+                wave.m_SprayAngle = UnityEngine.Random.Range(5, 15);
                 break;
             case 2:
-                Waves.m_BulletMode = BulletScript.Mode.PENETRATING;
-                Waves.m_SprayAngle = UnityEngine.Random.Range(10, 20);
+                wave.m_BulletMode = BulletScript.Mode.PENETRATING;
+                wave.m_SprayAngle = UnityEngine.Random.Range(10, 20);
                 break;
             default:
                 break;
         }
 
         // Exclusive max again: 10 to 49 bullets, fired at 5 to 19 per second.
-        Waves.m_AmountOfBullets = UnityEngine.Random.Range(10, 50);
-        Waves.m_BulletsPerSecond = UnityEngine.Random.Range(5, 20);
-        Waves.m_WaveNumber = count++;
-        Waves.m_ShootMode = EnemyScript.ShootMode.STRAIGHT;
+        wave.m_AmountOfBullets = UnityEngine.Random.Range(10, 50);
+        wave.m_BulletsPerSecond = UnityEngine.Random.Range(5, 20);
+        wave.m_WaveNumber = count++;
+        wave.m_ShootMode = EnemyScript.ShootMode.STRAIGHT;
 
     }
 
