@@ -43,15 +43,15 @@ public class BulletScript : MonoBehaviour {
 
     [SerializeField]
     private Mode init_Mode;//Mode of bullet
-    private Mode backingField_Mode;
+    private Mode _Mode;
     /// <summary>
     /// The setter uses m_Light, m_Material and m_Collider, so init must run before any assignment.
     /// </summary>
     public Mode m_Mode {
-        get { return backingField_Mode; }
+        get { return _Mode; }
         set
         {
-            backingField_Mode = value;
+            _Mode = value;
 
             switch (value)
             {
