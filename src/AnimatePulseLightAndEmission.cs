@@ -38,8 +38,8 @@ public class AnimatePulseLightAndEmission : MonoBehaviour {
 
 		float pulse = Mathf.PingPong(Time.time * m_animationSpeed, m_endLight - m_startLight);
 
-		// Unlike the emission, this sets the pulse directly with no base added, so the light pulses from
-		// zero up to end minus start.
+		// Unlike the emission, this sets the pulse directly with no base added, so the light pulses
+		// from zero up to end minus start.
 		m_light.intensity = pulse;
 
 		//sets the Color to the emissionColor plus the pulse dependent on color scale
